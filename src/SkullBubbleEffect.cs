@@ -1,0 +1,14 @@
+using System;
+using UnityEngine;
+
+public class SkullBubbleEffect : BaseBubbleEffect
+{
+	public static SkullBubbleEffect Spawn()
+	{
+		// Instantiated without a position; placement comes from Track and UpdatePosition.
+		GameObject original = Toolbox.FindRequiredComponent<PrefabManager>().LoadPrefab("SkullBubbleEffect");
+		GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(original);
+		SkullBubbleEffect component = gameObject.GetComponent<SkullBubbleEffect>();
+		return component;
+	}
+}

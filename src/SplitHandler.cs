@@ -1,0 +1,71 @@
+using UnityEngine;
+
+/// <summary>
+/// Fades the arrow out once the player who entered has no cluster.
+/// </summary>
+public class SplitHandler : MonoBehaviour
+{
+    [Range(0, 5)]
+    public float TimeFadeOut;
+    public GameObject arrow;
+
+
+    private Player player;
+
+    private bool isFadeOut;
+    private SpriteRenderer spriterRenderer;
+    private float initialColorA;
+
+    void Start()
+    {
+        spriterRenderer = arrow.GetComponent<SpriteRenderer>();
+        initialColorA = spriterRenderer.color.a;
+    }
+
+    void Update()
+    {
+        // While the tracked player is still in a cluster, the fade waits.
+        if (player)
+        {
+         if (player.cluster)
+         {
+                print(player.cluster.children);
+                return;
+         }else{
+                isFadeOut = true;
+            }
+        }
+
+        if (isFadeOut)
+        {
+            this.FadeOut();
+        }
+    }
+
+    void OnTriggerEnter2D(Collider2D other)
+    {
+        var player = other.gameObject.GetComponent<Player>();
+
+        if (player)
+        {
+            this.player = player;
+        }
+    }
+
+    
+    private void FadeOut()
+    {
+        // Removes initialColorA * deltaTime / TimeFadeOut each frame, so the step grows as the
+        // remaining time shrinks.
+        var fadeOutValue = TimeFadeOut / Time.deltaTime;
+        fadeOutValue = initialColorA / fadeOutValue;
+
+        spriterRenderer.color = new Color(spriterRenderer.color.r, spriterRenderer.color.g, spriterRenderer.color.b, spriterRenderer.color.a - fadeOutValue);
+        TimeFadeOut -= Time.deltaTime;
+
+        if (TimeFadeOut < 0)
+        {
+            Destroy(gameObject);
+        }
+    }
+}
