@@ -6,7 +6,7 @@ public class CameraWayPoint : MonoBehaviour
     [Tooltip("Time that the Camera takes to arrive to this point. Value is in seconds.")]
     public float time;
     /// <summary>
-    /// NONE means this waypoint requests no music change.
+    /// NoMusic means this waypoint requests no music change.
     /// </summary>
     public MusicManager.MusicState musicState;
     /// <summary>

@@ -69,7 +69,7 @@ public class CameraWayPoints : MonoBehaviour
     {
         Debug.LogFormat("[CameraWayPoints] OnMovedToCameraWaypoint({0})", waypoint);
 
-        if (waypoint.musicState != MusicManager.MusicState.NONE)
+        if (waypoint.musicState != MusicManager.MusicState.NoMusic)
         {
             Toolbox.FindRequiredComponent<MusicManager>().Request(waypoint.musicState);
         }

@@ -90,7 +90,7 @@ public class Enemy : BaseCharacter {
     }
 
     private void FixedUpdate() {
-        if (motor.GetState() == CharacterMotor2D.State.Idle) {
+        if (motor.GetState() == CharacterMotor2D.CharacterMotor2DState.Stopped) {
             // Damps leftover velocity by half each physics step while the motor is idle, so the
             // enemy glides to a stop.
             motor.rb.velocity = Vector3.Lerp(rb.velocity, Vector3.zero, 0.5f);

@@ -41,6 +41,14 @@ public class LevelProgress {
             return;
         }
 
+        // CompletionTime: Set to lowest from this/other; a level never completed holds 0, so it
+        // takes the other's time
+        if (!completed) {
+            completionTime = other.completionTime;
+        } else if (other.completed) {
+            completionTime = Mathf.Min(completionTime, other.completionTime);
+        }
+
         // Completed: Only if other is completed
         if (other.completed) {
             completed = true;
@@ -54,9 +62,6 @@ public class LevelProgress {
 
         // Stars: Set to highest from this/other
         stars = Mathf.Max(stars, other.stars);
-
-        // CompletionTime: Set to lowest from this/other
-        completionTime = Mathf.Min(completionTime, other.completionTime);
 
         // Coins: Set to highest from this/other
         coins = Mathf.Max(coins, other.coins);

@@ -212,6 +212,12 @@ public partial class LoveAIBehavior : BaseAIBehavior
 		}
 	}
 
+	void DoMerging()
+	{
+		// Held still by the player; the touch that kills the enemy ends the merge.
+		motor.Stop();
+	}
+
 	void DoSad()
 	{
 		SetState(LoveState.ReturningToPatrol);

@@ -104,7 +104,7 @@ public class PatrolAIBehavior : BaseAIBehavior
 	void DoMovingToWaypoint()
 	{
 		// if we're not moving, continue on to the next waypoint
-		if (motor.GetState() == CharacterMotor2D.MotorState.Idle)
+		if (motor.GetState() == CharacterMotor2D.CharacterMotor2DState.Stopped)
 		{
 			// If the motor went idle before arriving, the move to the same waypoint is reissued.
 			MoveTowardsWaypoint(currentWaypoint);

@@ -79,6 +79,18 @@ public class PlayerCluster : MonoBehaviour {
         handlingStickyObjectCollision = false;
     }
 
+    // The camera focuses on the largest cluster, so it is told when one starts and when it goes
+    private AdvancedCamera cam;
+
+    void Start() {
+        cam = Toolbox.FindComponent<AdvancedCamera>();
+        if (cam) cam.OnPlayerClusterSpawn(this);
+    }
+
+    void OnDestroy() {
+        if (cam) cam.OnPlayerClusterDestroyed(this);
+    }
+
     void Update() {
         // Counts the cooldown down to zero and never below it, so a long frame cannot leave it
         // negative and shorten the next cooldown.

@@ -55,6 +55,7 @@ public class PlayerMoodHandler : MonoBehaviour {
 		KissLeft,
 		KissRight,
 		Scared,
-		Tired
+		Tired,
+		Sad
 	}
 }
