@@ -53,6 +53,7 @@ namespace UnityEngine
             Input.Clear();
             GUI.Clear();
             Physics2D.ignored.Clear();
+            Random.InitState(1);
             PlayerPrefs.Open(playerPrefsPath);
         }
 
