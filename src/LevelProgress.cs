@@ -43,11 +43,7 @@ public class LevelProgress {
 
         // CompletionTime: Set to lowest from this/other; a level never completed holds 0, so it
         // takes the other's time
-        if (!completed) {
-            completionTime = other.completionTime;
-        } else if (other.completed) {
-            completionTime = Mathf.Min(completionTime, other.completionTime);
-        }
+        completionTime = completed ? Mathf.Min(completionTime, other.completionTime) : other.completionTime;
 
         // Completed: Only if other is completed
         if (other.completed) {

@@ -6,6 +6,14 @@ public class EnemyTests : GameTest
 {
     static Enemy.EnemyState State(Enemy enemy) { return Layout.Get<Enemy.EnemyState>(enemy, "state"); }
 
+    /// <summary>An enemy of the given size beside the first blob, which it sees.</summary>
+    Enemy EnemySeeing(Player blob, float offset, int size)
+    {
+        Enemy enemy = Layout.Enemy(blob.transform.position + new Vector3(offset, 0, 0), size, new Vector3(offset * 2, 0, 0));
+        Sees(enemy, blob);
+        return enemy;
+    }
+
     void Sees(Enemy enemy, Player player, bool enter = true)
     {
         EngineHost.Trigger(Layout.Sight(enemy), ExampleScene.Body(player), enter);
@@ -38,9 +46,7 @@ public class EnemyTests : GameTest
     {
         Start();
         Player blob = scene.players[0];
-        Enemy enemy = Layout.Enemy(blob.transform.position + new Vector3(-2, 0, 0), 2, new Vector3(-5, 0, 0));
-
-        Sees(enemy, blob);
+        Enemy enemy = EnemySeeing(blob, -2f, 2);
         scene.Run(3);
         Assert.Equal(Enemy.EnemyState.Aggressive, State(enemy));
         Assert.Contains("Play_NPC_Pursuing_AttackMode", events);
@@ -76,8 +82,7 @@ public class EnemyTests : GameTest
         Start();
         scene.dataManager.gameProgress.inventory.AddItem(new AggressiveSlowdownItem());
         Player blob = scene.players[0];
-        Enemy enemy = Layout.Enemy(blob.transform.position + new Vector3(-2, 0, 0), 2, new Vector3(-5, 0, 0));
-        Sees(enemy, blob);
+        EnemySeeing(blob, -2f, 2);
 
         scene.Run(45);
 
@@ -89,9 +94,7 @@ public class EnemyTests : GameTest
     {
         Start();
         Player blob = scene.players[0];
-        Enemy enemy = Layout.Enemy(blob.transform.position + new Vector3(-3, 0, 0), 1, new Vector3(-6, 0, 0));
-
-        Sees(enemy, blob);
+        Enemy enemy = EnemySeeing(blob, -3f, 1);
         scene.Run(150);
         Assert.Equal(Enemy.EnemyState.Love, State(enemy));
         Assert.True(Vector3.Distance(enemy.transform.position, blob.transform.position) < 1.1f);

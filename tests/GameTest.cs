@@ -34,6 +34,15 @@ public abstract class GameTest : IDisposable
 
     protected string Log { get { return log.ToString(); } }
 
+    /// <summary>Holds the blobs still and puts the first one far below the view.</summary>
+    protected Player FirstBlobBelowTheView(float y)
+    {
+        foreach (Player p in scene.players) p.rb.isKinematic = true;
+        Player blob = scene.players[0];
+        blob.transform.position = new Vector3(0, y, 0);
+        return blob;
+    }
+
     protected T Core<T>() where T : Component { return scene.core.GetComponent<T>(); }
 
     public void Dispose()

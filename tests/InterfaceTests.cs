@@ -94,9 +94,7 @@ public class InterfaceTests : GameTest
     public void ABlobOutsideTheViewHasAnIndicatorOnTheScreenEdge()
     {
         Start();
-        Player blob = scene.players[0];
-        foreach (Player p in scene.players) p.rb.isKinematic = true;
-        blob.transform.position = new Vector3(0, -40, 0);
+        Player blob = FirstBlobBelowTheView(-40);
 
         EngineHost.Step(2);
 

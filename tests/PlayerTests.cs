@@ -104,9 +104,7 @@ public class PlayerTests : GameTest
     public void ABlobOffScreenForItsDeathDelayDies()
     {
         Start();
-        Player blob = scene.players[0];
-        foreach (Player p in scene.players) p.rb.isKinematic = true;
-        blob.transform.position = new Vector3(0, -100, 0);
+        Player blob = FirstBlobBelowTheView(-100);
 
         EngineHost.StepSeconds(blob.deathDelay - 1f);
         Assert.True(blob);
