@@ -37,11 +37,12 @@ public class InputController : MonoBehaviour
     {
         Player nearest = null;
         float nearestDistance = pickRadius;
+        Camera cam = Camera.main;
         foreach (Player player in Toolbox.FindRequiredComponent<PlayerManager>().GetPlayers())
         {
             if (!player)
                 continue;
-            float distance = Vector2.Distance(Camera.main.WorldToScreenPoint(player.transform.position), screenPosition);
+            float distance = Vector2.Distance(cam.WorldToScreenPoint(player.transform.position), screenPosition);
             if (distance <= nearestDistance)
             {
                 nearest = player;

@@ -53,8 +53,6 @@ public class LanguageManager : MonoBehaviour
     public string GetString(string id)
     {
         string text;
-        if (strings == null)
-            LoadStrings();
         return strings.TryGetValue(id, out text) ? text : id;
     }
 

@@ -1,4 +1,3 @@
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -7,15 +6,7 @@ using UnityEngine.UI;
 /// </summary>
 public static class Layout
 {
-    public static T Get<T>(object target, string field)
-    {
-        for (System.Type t = target.GetType(); t != null; t = t.BaseType)
-        {
-            FieldInfo info = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            if (info != null) return (T)info.GetValue(target);
-        }
-        throw new System.MissingFieldException(target.GetType().Name, field);
-    }
+    public static T Get<T>(object target, string field) { return (T)ExampleScene.Field(target, field).GetValue(target); }
 
     public static GameObject Child(GameObject parent, string name) { return ExampleScene.Child(parent, name); }
 
