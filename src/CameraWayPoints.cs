@@ -45,13 +45,11 @@ public class CameraWayPoints : MonoBehaviour
 
             if (remaingTime < 0)
             {
+                OnMovedToCameraWaypoint(waypoints[index]);
                 index++;
                 if (index < waypoints.Length)
                 {
                     remaingTime = waypoints[index].time;
-                    // Cues fire when the next leg starts, so waypoint 0's music and events never
-                    // play.
-                    OnMovedToCameraWaypoint(waypoints[index]);
                 }
                 else
                 {

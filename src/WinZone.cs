@@ -104,7 +104,7 @@ public class WinZone : BaseZone
 
 
         // Update inventory
-        var coinsChange = Mathf.Abs(newProgress.coins - oldProgress.coins);
+        var coinsChange = newProgress.coins - oldProgress.coins;
         if (coinsChange > 0)
         {
             dataManager.gameProgress.inventory.AddCoins(coinsChange);

@@ -90,16 +90,23 @@ public class CameraTests : GameTest
         var startUp = intro.AddComponent<CameraStartUp>();
         startUp.waypoints = new[]
         {
-            Waypoint(new Vector3(0, 0, 0), 0.5f, MusicManager.MusicState.NoMusic),
+            Waypoint(new Vector3(0, 0, 0), 0.5f, MusicManager.MusicState.Menu, "Play_WP0"),
             Waypoint(new Vector3(5, 0, 0), 1f, MusicManager.MusicState.Intro, "Play_Intro_Whoosh"),
+            Waypoint(new Vector3(5, 2, 0), 0.5f, MusicManager.MusicState.NoMusic),
+            Waypoint(new Vector3(5, 4, 0), 0.5f, MusicManager.MusicState.NoMusic, "Play_WP3"),
         };
         intro.SetActive(true);
 
-        scene.Run(30);
-        Assert.Contains("SetState(InGame, IntroScene)", Log);
-        Assert.Contains("Play_Intro_Whoosh", events);
+        scene.Run(35);
+        Assert.Contains("SetState(InGame, Menu)", Log);
+        Assert.Equal(new[] { "Play_WP0" }, events.Where(e => e.StartsWith("Play_WP") || e == "Play_Intro_Whoosh"));
         scene.Run(60);
         Assert.True(intro.transform.position.x > 4.5f);
+        Assert.Contains("SetState(InGame, IntroScene)", Log);
+        Assert.Contains("Play_Intro_Whoosh", events);
+        Assert.DoesNotContain("Play_WP3", events);
+        scene.Run(60);
+        Assert.Contains("Play_WP3", events);
 
         Assert.False(GameProgress.Load().firstTimePlaying);
         EngineHost.StepSeconds(2.5f);

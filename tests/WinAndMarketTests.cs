@@ -40,6 +40,15 @@ public class WinAndMarketTests : GameTest
         Assert.Equal(1, level.coins);
         Assert.True(level.completionTime > 0);
         Assert.Equal(1, saved.inventory.coins);
+
+        // A coinless replay earns nothing: only coins beyond the saved best are new.
+        scene.gameController.ReloadCurrentScene();
+        EngineHost.StepSeconds(2f);
+        scene.winZone.Trigger();
+        scene.Run(5);
+        saved = GameProgress.Load();
+        Assert.Equal(1, saved.allLevelProgress.Find(l => l.gameSceneIndex == 0).coins);
+        Assert.Equal(1, saved.inventory.coins);
     }
 
     [Fact]
