@@ -142,7 +142,9 @@ public class AdvancedCamera : MonoBehaviour
         }
          
 
-        Vector3 totalValueOfAverages = new Vector3(0, 0, 0);
+        // Remember that character that is the target of the camera MUST be included, so with
+        // nothing in range the focus point itself is returned
+        Vector3 totalValueOfAverages = averagePosition;
         if(blobsFittingCloseVariable.Count > 0)
         {
             int counter = 0;
@@ -158,15 +160,12 @@ public class AdvancedCamera : MonoBehaviour
 
             if (counter > 0)
             {
-                // Remember that character that is the target of the camera MUST be included
-                totalValueOfAverages += averagePosition;
                 // The focus point counts as one extra sample, e.g. two nearby blobs at x 0 and 4
                 // and focus x 8 give (0+4+8)/3 = 4.
                 totalValueOfAverages /= (counter + 1);
             }
         }
 
-        // If nothing lies within range, this returns the origin, not the focus point.
         return totalValueOfAverages;
     }
 

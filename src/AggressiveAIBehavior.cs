@@ -156,6 +156,7 @@ public class AggressiveAIBehavior : BaseAIBehavior {
             SetState(AggressiveState.Investigating);
             currentInvestigateTime = investigateTime;
             motor.Stop();
+            Toolbox.FindRequiredComponent<TimeManager>().DeactivateSlowmotion();
             return;
         }
         // Once the kill limit is reached the enemy flees instead of attacking again, but only
@@ -204,7 +205,7 @@ public class AggressiveAIBehavior : BaseAIBehavior {
         }
 
         // With the slowdown item, time slows while a player is within slowmotionRange (1.55) and
-        // resumes once they leave it.
+        // resumes once they leave it or are lost from sight.
         if (dataManager.gameProgress.inventory.HasItem<AggressiveSlowdownItem>()) {
             if (distance < slowmotionRange) {
                 Toolbox.FindRequiredComponent<TimeManager>().ActivateSlowmotion();
@@ -222,9 +223,9 @@ public class AggressiveAIBehavior : BaseAIBehavior {
         currentInvestigateTime = Mathf.Max(0, currentInvestigateTime-Time.deltaTime);
         if (currentInvestigateTime == 0) {
             SetState(AggressiveState.ReturningToPatrol);
-            // Pops the top crumb and heads for it; after that DoReturningToPatrol and
-            // HandleMovedToPoint walk the remaining crumbs.
-            motor.MoveToPoint(breadcrumbs.Pop());
+            // Heads for the top crumb; HandleMovedToPoint pops it on arrival, and DoReturningToPatrol
+            // walks the remaining crumbs.
+            motor.MoveToPoint(breadcrumbs.Peek());
         }
     }
     private void DoReturningToPatrol() {

@@ -40,7 +40,8 @@ public class Checkpoint : MonoBehaviour
     void Start()
     {
         ownCollider.enabled = true;
-        childAnim.gameObject.SetActive(false);
+        if (childAnim)
+            childAnim.gameObject.SetActive(false);
     }
 
     void OnTriggerEnter2D (Collider2D col)

@@ -16,9 +16,11 @@ public class FadeOutHandler : MonoBehaviour
     private bool isFadeOut;
     private FadeOut fadeOutCanvas;
     private FadeOut[] fadeOutSprite;
+    private float fadeOutDuration;
 
     void Start()
     {
+        fadeOutDuration = TimeFadeOut;
         if (canvas)
         {
             canvasGroup = canvas.GetComponent<CanvasGroup>();
@@ -62,15 +64,15 @@ public class FadeOutHandler : MonoBehaviour
     {
         if (fadeOutCanvas != null)
         {
-            // The step per frame grows as TimeFadeOut shrinks, so the fade speeds up near its end.
-            canvasGroup.alpha -= fadeOutCanvas.getRate(TimeFadeOut, Time.deltaTime);
+            // The rate is taken over the whole fade time, so each frame removes the same step.
+            canvasGroup.alpha -= fadeOutCanvas.getRate(fadeOutDuration, Time.deltaTime);
         }
 
         if (fadeOutSprite != null)
         {
             for (int i = 0; i < fadeOutSprite.Length; i++)
             {
-                var fadeOutValue = fadeOutSprite[i].getRate(TimeFadeOut, Time.deltaTime);
+                var fadeOutValue = fadeOutSprite[i].getRate(fadeOutDuration, Time.deltaTime);
                 spriteRenderesObj[i].color = new Color(spriteRenderesObj[i].color.r, spriteRenderesObj[i].color.g, spriteRenderesObj[i].color.b, spriteRenderesObj[i].color.a - fadeOutValue);
             }
         }

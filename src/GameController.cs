@@ -156,10 +156,11 @@ public class GameController : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// The loading flag is only raised after the 1.75 second wait, so a second load request made
-	/// during that wait passes the !loading guard and starts another coroutine.
+	/// The loading flag is raised before the 1.75 second wait, so a second load request made
+	/// during that wait is refused by the !loading guard.
 	/// </summary>
 	IEnumerator LoadingCoroutine( int globalSceneIndex ){
+		loading = true;
 		// Time is resumed both before and after the async load, so a paused game neither stalls
 		// WaitForSeconds nor carries the pause into the new scene.
 		Toolbox.FindRequiredComponent<TimeManager>().ResumeGame();
@@ -173,9 +174,8 @@ public class GameController : MonoBehaviour {
 			onLoadLevelBegin (globalSceneIndex);
 		}
 		
-		// Callers read progress while this is true; it is reset to false when isDone, but progress
-		// keeps the last reported value rather than reaching 1.
-		loading = true;
+		// Callers read progress while loading is true; it is reset to false when isDone, but
+		// progress keeps the last reported value rather than reaching 1.
 		loadingAsync = Application.LoadLevelAsync (globalSceneIndex);
 		while (!loadingAsync.isDone) {
 			progress = loadingAsync.progress;

@@ -45,10 +45,13 @@ public class GroupFollowCamera : MonoBehaviour
 
         // Find Max Target Distance from Camera
         var maxTargetDistance = 0f;
-        // A destroyed target still in the set would throw here, although the average skips null
-        // entries.
+        // A destroyed target still in the set is skipped, as in the average.
         foreach (var target in targets)
         {
+            if (target == null)
+            {
+                continue;
+            }
             var distance = Vector3.Distance(target.transform.position, averageTargetPosition);
             if (distance > maxTargetDistance)
             {

@@ -32,7 +32,7 @@ public class MovingPlatform : MonoBehaviour {
 		{
 			if(transforms[i] != transform)
 			{
-				if(transforms[i].parent == transform.parent)
+				if(transforms[i].parent == transform.parent && index < positions.Length)
 				{
 					positions[index] = transforms[i].position;
 					index++;
@@ -105,8 +105,9 @@ public class MovingPlatform : MonoBehaviour {
 	{
         if (toggleAxis[0] || toggleAxis[1])
         {
-            // Waits ReachedDestinationDelay seconds at each end before moving again.
-            if (counter > ReachedDestinationDelay)
+            // Waits ReachedDestinationDelay seconds at each end before moving again, if Stop at End
+            // is set.
+            if (counter > ReachedDestinationDelay || !willDelayOnDestinationReach)
             {
                 Move();
                 curTime += Time.deltaTime;

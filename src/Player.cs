@@ -382,8 +382,8 @@ public class Player : BaseCharacter
 
     private void OnCollisionEnter2D(Collision2D other)
     {
-        // When the last contact was a player from a different cluster, any collision is ignored
-        // until Jump or SynchronizeJumps clears previousHitObject.
+        // When the last contact was a player from a different cluster, or is the object hit again,
+        // the collision is ignored until Jump or SynchronizeJumps clears previousHitObject.
         if (previousHitObject != null)
         {
             var otherPlayer = previousHitObject.GetComponent<Player>();
@@ -392,9 +392,6 @@ public class Player : BaseCharacter
                 return;
             }
 
-        }
-        else
-        {
             if (previousHitObject == other.gameObject)
             {
                 return;
@@ -425,7 +422,7 @@ public class Player : BaseCharacter
 
             // Landing feedback is muted while a glue cooldown is active, which avoids double
             // sounds on glue placed over terrain.
-            if ((cluster != null && cluster.currentStickyCooldown == 0) || currentStickyCooldown == 0)
+            if ((cluster == null || cluster.currentStickyCooldown == 0) && currentStickyCooldown == 0)
             {
                 PlayLandingEffects();
                 PlayLandingSound(STATEGROUP_LANDING_STONE);

@@ -79,11 +79,11 @@ public class PlayerAnimationHandler : MonoBehaviour {
     {
         AnimatorStateInfo animState = anim.GetCurrentAnimatorStateInfo(0);
 
-        // A double jump reverts to Jump once the Animator is in the jumping clip; Land becomes
-        // Idle once idle is reached.
+        // A double jump reverts to Jump once the Animator is in the jumping clip, without setting
+        // the jump trigger again; Land becomes Idle once idle is reached.
         if (state == PlayerAnimationState.DoubleJump && animState.IsName(ANIM_JUMPING))
         {
-            SetState(PlayerAnimationState.Jump);
+            state = PlayerAnimationState.Jump;
         }
 
         if(state == PlayerAnimationState.Land && animState.IsName(ANIM_IDLE))

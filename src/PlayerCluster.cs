@@ -135,7 +135,8 @@ public class PlayerCluster : MonoBehaviour {
         // Attach the children from the other cluster to this one
         foreach (Player otherChild in otherCluster.children) {
             // AttachChild reparents each child, but the children list itself is not changed while
-            // it is enumerated, so the loop is not broken.
+            // it is enumerated, so the loop is not broken. The other cluster stops hearing its death.
+            otherChild.onDeath -= otherCluster.HandlePlayerDeath;
             AttachChild(otherChild);
         }
         // Clean up the other cluster
@@ -418,7 +419,7 @@ public class PlayerCluster : MonoBehaviour {
         // Editor only: green shows the base reach and yellow twice that, scaled by the long-jump
         // multiplier.
         var baseJumpStrength = 0.135f;
-        var clusterSize = children.Count >= longJumpBlobCount ? longJumpMultiplier : 1f;
+        var clusterSize = children != null && children.Count >= longJumpBlobCount ? longJumpMultiplier : 1f;
         var calculatedForce = force * baseJumpStrength * clusterSize;
 
         Gizmos.color = Color.green;

@@ -19,8 +19,8 @@ public class PlayerJumpRotation : MonoBehaviour {
     }
 
 	private void FixedUpdate () {
-        // Below the speed limit the sprite is set upright and the last position is not updated, so
-        // the first sample after it starts moving can give a wrong angle.
+        // Below the speed limit the sprite is set upright and the sample follows the resting
+        // position, so the first sample after it starts moving compares against where it rested.
         if(rb.velocity.magnitude > velocityLimit) {
 
             previousPosition = currentPosition;
@@ -38,6 +38,7 @@ public class PlayerJumpRotation : MonoBehaviour {
         } else {
 
             transform.rotation = Quaternion.Euler(new Vector3(0, 0, 0));
+            currentPosition = new Vector2(transform.position.x, transform.position.y);
 
         }
 

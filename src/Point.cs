@@ -11,6 +11,8 @@ public class Point : MonoBehaviour
     public Animation starAnim;
 
     public int amount = 1;
+    // Destroy waits for the end of the frame, so a second contact in the same step must not count.
+    private bool collected;
 
     private const string EVENT_PICKUP = "Play_CollectShellPoints";
 
@@ -26,8 +28,9 @@ public class Point : MonoBehaviour
     {
         var pc = col.GetComponent<Player>();
 
-        if (pc != null && !col.isTrigger)
+        if (pc != null && !col.isTrigger && !collected)
         {
+            collected = true;
             pointsManager.AddPoints(amount);
             CoinsParticleSystem.Spawn(transform.position, transform.rotation);           
             Toolbox.FindRequiredComponent<AudioManager>().TriggerEvent(EVENT_PICKUP, gameObject);

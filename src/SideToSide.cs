@@ -20,7 +20,6 @@ public class SideToSide : MonoBehaviour
 		// Stores the starting direction and the point the distance check measures from.
 		this.isGoingRight = this.isStartingRight;
 		this.originPosition = base.transform.position;
-		UnityEngine.Object.Destroy(this);
 	}
 
 	private void Update()

@@ -15,11 +15,13 @@ public class SplitHandler : MonoBehaviour
     private bool isFadeOut;
     private SpriteRenderer spriterRenderer;
     private float initialColorA;
+    private float fadeOutDuration;
 
     void Start()
     {
         spriterRenderer = arrow.GetComponent<SpriteRenderer>();
         initialColorA = spriterRenderer.color.a;
+        fadeOutDuration = TimeFadeOut;
     }
 
     void Update()
@@ -55,9 +57,8 @@ public class SplitHandler : MonoBehaviour
     
     private void FadeOut()
     {
-        // Removes initialColorA * deltaTime / TimeFadeOut each frame, so the step grows as the
-        // remaining time shrinks.
-        var fadeOutValue = TimeFadeOut / Time.deltaTime;
+        // Removes initialColorA * deltaTime / fadeOutDuration each frame, the same step throughout.
+        var fadeOutValue = fadeOutDuration / Time.deltaTime;
         fadeOutValue = initialColorA / fadeOutValue;
 
         spriterRenderer.color = new Color(spriterRenderer.color.r, spriterRenderer.color.g, spriterRenderer.color.b, spriterRenderer.color.a - fadeOutValue);

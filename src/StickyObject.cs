@@ -36,7 +36,8 @@ public class StickyObject : MonoBehaviour
 
     void Update()
     {
-        for (int i = 0; i < rbList.Count; i++)
+        // Walks backwards, so removing an entry never skips the next one.
+        for (int i = rbList.Count - 1; i >= 0; i--)
         {
            if(rbList[i] != null)
            {

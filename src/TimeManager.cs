@@ -50,7 +50,8 @@ public class TimeManager : MonoBehaviour
         if (state == TimeState.Paused)
         {
             state = beforePausedState;
-            Time.timeScale = 1f;
+            // A tween sets its own scale on the next Update; slow motion gets its scale back.
+            Time.timeScale = state == TimeState.Slowmotion ? slowmotionTimeScale : normalTimeScale;
         }
     }
 

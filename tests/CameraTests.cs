@@ -30,6 +30,10 @@ public class CameraTests : GameTest
         a.transform.position = b.transform.position = cluster.transform.position;
         EngineHost.Step(200);
         Assert.True(Vector2.Distance(cam.transform.position, cluster.transform.position) < 0.1f);
+
+        ExampleScene.Set(cam, "maxCameraDistanceBetweenBlobs", 0f);
+        EngineHost.Step(200);
+        Assert.True(Vector2.Distance(cam.transform.position, cluster.transform.position) < 0.1f);
     }
 
     [Fact]
@@ -46,10 +50,17 @@ public class CameraTests : GameTest
 
         Assert.True(Vector2.Distance(rig.transform.position, new Vector2(0, -1.5f)) < 0.05f);
         Assert.Equal(-15f, rig.GetComponentInChildren<Camera>().transform.localPosition.z, 1);
+
+        scene.players[1].transform.position = scene.players[0].transform.position + new Vector3(24, 0, 0);
+        EngineHost.Step(200);
+        Assert.Equal(-22f, rig.GetComponentInChildren<Camera>().transform.localPosition.z, 1);
+        Object.Destroy(scene.players[1].gameObject);
+        EngineHost.Step(200);
+        Assert.Equal(-15f, rig.GetComponentInChildren<Camera>().transform.localPosition.z, 1);
     }
 
     [Fact]
-    public void ParallaxFollowsTheCameraByItsStrengthAndShakeAndSideToSideRemoveThemselves()
+    public void ParallaxFollowsTheCameraByItsStrengthShakeRemovesItselfAndSideToSideSways()
     {
         Start();
         var layer = new GameObject("Layer");
@@ -57,7 +68,9 @@ public class CameraTests : GameTest
         var parallax = layer.AddComponent<Parallax>();
         parallax.offsetStrength = 50;
         var shake = Camera.main.gameObject.AddComponent<CameraShake>();
-        var side = layer.AddComponent<SideToSide>();
+        var side = new GameObject("Swaying").AddComponent<SideToSide>();
+        side.speed = 0.1f;
+        side.maxDistance = 0.05f;
         Transform rig = Toolbox.FindComponent<AdvancedCamera>().transform;
         Vector3 camStart = Camera.main.transform.position;
 
@@ -69,7 +82,10 @@ public class CameraTests : GameTest
         Assert.Equal(camera.x * 0.5f, layer.transform.position.x, 2);
         Assert.Equal(5f, layer.transform.position.z);
         Assert.False(shake);
-        Assert.False(side);
+        EngineHost.StepSeconds(0.3f);
+        Assert.InRange(side.transform.position.x, 0.02f, 0.05f);
+        EngineHost.StepSeconds(1.2f);
+        Assert.True(side.transform.position.x < -0.03f);
     }
 
     CameraWayPoint Waypoint(Vector3 position, float time, MusicManager.MusicState music, params string[] events)

@@ -82,11 +82,14 @@ public class EnemyTests : GameTest
         Start();
         scene.dataManager.gameProgress.inventory.AddItem(new AggressiveSlowdownItem());
         Player blob = scene.players[0];
-        EnemySeeing(blob, -2f, 2);
+        Enemy enemy = EnemySeeing(blob, -2f, 2);
 
         scene.Run(45);
 
         Assert.True(Time.timeScale < 0.5f);
+        Sees(enemy, blob, false);
+        scene.Run(100);
+        Assert.Equal(1f, Time.timeScale);
     }
 
     [Fact]

@@ -42,8 +42,8 @@ public class InterfaceTests : GameTest
 
         Assert.InRange(fadeIn.arrow.GetComponent<SpriteRenderer>().color.a, 0.4f, 0.6f);
         Assert.InRange(inHandler.canvas.GetComponent<CanvasGroup>().alpha, 0.4f, 0.6f);
-        Assert.InRange(outHandler.spriteRenderes[0].GetComponent<SpriteRenderer>().color.a, 0.3f, 0.7f);
-        Assert.True(split.arrow.GetComponent<SpriteRenderer>().color.a < 1f);
+        Assert.InRange(outHandler.spriteRenderes[0].GetComponent<SpriteRenderer>().color.a, 0.4f, 0.6f);
+        Assert.InRange(split.arrow.GetComponent<SpriteRenderer>().color.a, 0.4f, 0.6f);
         scene.Run(30);
         Assert.False(outHandler);
         Assert.False(split);

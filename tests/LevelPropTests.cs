@@ -11,6 +11,7 @@ public class LevelPropTests : GameTest
         GameObject rig = ExampleScene.Inactive("MovingRig");
         Layout.Child(rig, "A").transform.position = new Vector3(0, 0, 0);
         Layout.Child(rig, "B").transform.position = new Vector3(2, 0, 0);
+        Layout.Child(rig, "Marker").transform.position = new Vector3(9, 0, 0);
         var moving = Layout.Child(rig, "Platform").AddComponent<MovingPlatform>();
         moving.movementSpeed = 2f;
         moving.toggleAxis[0] = true;

@@ -113,6 +113,7 @@ public class LevelTests : GameTest
         scene.coin.amount = 3;
 
         EngineHost.Trigger(scene.coin.GetComponent<Collider2D>(), ExampleScene.Body(scene.players[0]));
+        EngineHost.Trigger(scene.coin.GetComponent<Collider2D>(), ExampleScene.Body(scene.players[1]));
         scene.Run(1);
 
         PointManager points = Toolbox.FindComponent<PointManager>();

@@ -15,9 +15,11 @@ public class NavigationTests : GameTest
     public void NextGameSceneLoadsTheNextLevelThroughTheLoadingScene()
     {
         Start();
-        int spawned = 0;
+        int spawned = 0, begun = 0;
         scene.gameController.onLoadLevelFinish += level => spawned = level;
+        scene.gameController.onLoadLevelBegin += level => begun++;
 
+        scene.gameController.LoadNextGameSceneOrMenu();
         scene.gameController.LoadNextGameSceneOrMenu();
         scene.Run(1);
         Assert.Equal(GameController.SCENE_LOADING, Application.loadedLevel);
@@ -25,6 +27,7 @@ public class NavigationTests : GameTest
 
         Assert.Equal(GameController.GameSceneToGlobalIndex(1), Application.loadedLevel);
         Assert.Equal(Application.loadedLevel, spawned);
+        Assert.Equal(1, begun);
         Assert.Equal(2, scene.players.Length);
     }
 

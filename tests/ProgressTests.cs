@@ -79,6 +79,8 @@ public class ProgressTests : GameTest
 
         saved.MergeBest(new LevelProgress { gameSceneIndex = 1, completed = true, completionTime = 50 });
         Assert.Equal(30, saved.completionTime);
+        saved.MergeBest(new LevelProgress { gameSceneIndex = 1 });
+        Assert.Equal(30, saved.completionTime);
 
         saved.MergeBest(new LevelProgress { gameSceneIndex = 2, completed = true, completionTime = 5 });
         Assert.Equal(30, saved.completionTime);

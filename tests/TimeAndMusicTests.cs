@@ -42,6 +42,11 @@ public class TimeAndMusicTests : GameTest
         scene.Run(30);
         Assert.Equal(0.25f, Time.timeScale, 3);
         Assert.True(tweening < 1f);
+
+        time.PauseGame();
+        time.ResumeGame();
+        Assert.Equal(0.25f, Time.timeScale, 3);
+        Assert.Equal(0.005f, Time.fixedDeltaTime, 4);
     }
 
     [Fact]

@@ -38,6 +38,8 @@ namespace UnityStandardAssets.ImageEffects
 			// Cached meshes are reused only if none was destroyed and the cell count is unchanged.
 			if (HasMeshes() && currentTris == (totalWidth*totalHeight))
 				return meshes;
+			// Meshes built for another grid size are freed before new ones are made.
+			Cleanup();
 				
 			// 65000/3 = 21666 triangles, keeping each mesh below 65000 vertices at three per
 			// triangle.
