@@ -222,10 +222,9 @@ public class AggressiveAIBehavior : BaseAIBehavior {
         }
         currentInvestigateTime = Mathf.Max(0, currentInvestigateTime-Time.deltaTime);
         if (currentInvestigateTime == 0) {
+            // SetState heads for the top crumb at once; HandleMovedToPoint pops it on arrival, and
+            // DoReturningToPatrol walks the remaining crumbs.
             SetState(AggressiveState.ReturningToPatrol);
-            // Heads for the top crumb; HandleMovedToPoint pops it on arrival, and DoReturningToPatrol
-            // walks the remaining crumbs.
-            motor.MoveToPoint(breadcrumbs.Peek());
         }
     }
     private void DoReturningToPatrol() {

@@ -16,11 +16,11 @@ public class FadeOutHandler : MonoBehaviour
     private bool isFadeOut;
     private FadeOut fadeOutCanvas;
     private FadeOut[] fadeOutSprite;
-    private float fadeOutDuration;
+    private float initialTime;
 
     void Start()
     {
-        fadeOutDuration = TimeFadeOut;
+        initialTime = TimeFadeOut;
         if (canvas)
         {
             canvasGroup = canvas.GetComponent<CanvasGroup>();
@@ -65,14 +65,14 @@ public class FadeOutHandler : MonoBehaviour
         if (fadeOutCanvas != null)
         {
             // The rate is taken over the whole fade time, so each frame removes the same step.
-            canvasGroup.alpha -= fadeOutCanvas.getRate(fadeOutDuration, Time.deltaTime);
+            canvasGroup.alpha -= fadeOutCanvas.getRate(initialTime, Time.deltaTime);
         }
 
         if (fadeOutSprite != null)
         {
             for (int i = 0; i < fadeOutSprite.Length; i++)
             {
-                var fadeOutValue = fadeOutSprite[i].getRate(fadeOutDuration, Time.deltaTime);
+                var fadeOutValue = fadeOutSprite[i].getRate(initialTime, Time.deltaTime);
                 spriteRenderesObj[i].color = new Color(spriteRenderesObj[i].color.r, spriteRenderesObj[i].color.g, spriteRenderesObj[i].color.b, spriteRenderesObj[i].color.a - fadeOutValue);
             }
         }

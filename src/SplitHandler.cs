@@ -15,13 +15,13 @@ public class SplitHandler : MonoBehaviour
     private bool isFadeOut;
     private SpriteRenderer spriterRenderer;
     private float initialColorA;
-    private float fadeOutDuration;
+    private float initialTime;
 
     void Start()
     {
         spriterRenderer = arrow.GetComponent<SpriteRenderer>();
         initialColorA = spriterRenderer.color.a;
-        fadeOutDuration = TimeFadeOut;
+        initialTime = TimeFadeOut;
     }
 
     void Update()
@@ -57,8 +57,8 @@ public class SplitHandler : MonoBehaviour
     
     private void FadeOut()
     {
-        // Removes initialColorA * deltaTime / fadeOutDuration each frame, the same step throughout.
-        var fadeOutValue = fadeOutDuration / Time.deltaTime;
+        // Removes initialColorA * deltaTime / initialTime each frame, the same step throughout.
+        var fadeOutValue = initialTime / Time.deltaTime;
         fadeOutValue = initialColorA / fadeOutValue;
 
         spriterRenderer.color = new Color(spriterRenderer.color.r, spriterRenderer.color.g, spriterRenderer.color.b, spriterRenderer.color.a - fadeOutValue);
