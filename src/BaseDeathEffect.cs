@@ -27,6 +27,5 @@ public abstract class BaseDeathEffect : MonoBehaviour
 	{
 		yield return new WaitForSeconds(this.duration);
 		UnityEngine.Object.Destroy(base.gameObject);
-		yield break;
 	}
 }

@@ -7,8 +7,7 @@ public class BigHeartBubbleEffect : BaseBubbleEffect
 	{
 		// Instantiated without a position; placement comes from Track and UpdatePosition.
 		GameObject original = Toolbox.FindRequiredComponent<PrefabManager>().LoadPrefab("BigHeartBubbleEffect");
-		GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(original);
-		BigHeartBubbleEffect component = gameObject.GetComponent<BigHeartBubbleEffect>();
-		return component;
+		GameObject gameObject = UnityEngine.Object.Instantiate(original);
+		return gameObject.GetComponent<BigHeartBubbleEffect>();
 	}
 }

@@ -10,7 +10,6 @@ public class BubbleLandingEffect : BaseDeathEffect
 	{
 		GameObject original = Toolbox.FindRequiredComponent<PrefabManager>().LoadPrefab("BubblePlayerLandEffect");
 		GameObject gameObject = UnityEngine.Object.Instantiate(original, position, rotation) as GameObject;
-		BubbleLandingEffect component = gameObject.GetComponent<BubbleLandingEffect>();
-		return component;
+		return gameObject.GetComponent<BubbleLandingEffect>();
 	}
 }

@@ -10,7 +10,6 @@ public class CoinsParticleSystem : BaseDeathEffect
 	{
 		GameObject original = Toolbox.FindRequiredComponent<PrefabManager>().LoadPrefab("CoinsParticleSystem");
 		GameObject gameObject = UnityEngine.Object.Instantiate(original, position, rotation) as GameObject;
-		CoinsParticleSystem component = gameObject.GetComponent<CoinsParticleSystem>();
-		return component;
+		return gameObject.GetComponent<CoinsParticleSystem>();
 	}
 }

@@ -7,8 +7,7 @@ public class ExclamationBubbleEffect : BaseBubbleEffect
 	{
 		// Instantiated without a position; placement comes from Track and UpdatePosition.
 		GameObject original = Toolbox.FindRequiredComponent<PrefabManager>().LoadPrefab("ExclamationBubbleEffect");
-		GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(original);
-		ExclamationBubbleEffect component = gameObject.GetComponent<ExclamationBubbleEffect>();
-		return component;
+		GameObject gameObject = UnityEngine.Object.Instantiate(original);
+		return gameObject.GetComponent<ExclamationBubbleEffect>();
 	}
 }

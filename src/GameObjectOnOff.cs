@@ -27,6 +27,5 @@ public class GameObjectOnOff : MonoBehaviour
 		yield return new WaitForSeconds(0.2f);
 		this.target.SetActive(true);
 		base.StartCoroutine(this.waitForWink());
-		yield break;
 	}
 }

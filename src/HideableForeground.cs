@@ -60,7 +60,6 @@ public class HideableForeground : MonoBehaviour
 			// Clamps the value only; the materials keep the last value set by AdjustAlpha.
 			this.deltaAlpha = -1f;
 		}
-		yield break;
 	}
 
 	private IEnumerator FadeIn()
@@ -76,7 +75,6 @@ public class HideableForeground : MonoBehaviour
 		{
 			this.deltaAlpha = 1f;
 		}
-		yield break;
 	}
 
 	private void AdjustAlpha()

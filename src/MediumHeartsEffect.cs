@@ -8,7 +8,6 @@ public class MediumHeartsEffect : BaseBubbleEffect
 		// Uses the given position and rotation, unlike the other bubble effects.
 		GameObject original = Toolbox.FindRequiredComponent<PrefabManager>().LoadPrefab("MediumHeartsEffect");
 		GameObject gameObject = UnityEngine.Object.Instantiate(original, position, rotation) as GameObject;
-		MediumHeartsEffect component = gameObject.GetComponent<MediumHeartsEffect>();
-		return component;
+		return gameObject.GetComponent<MediumHeartsEffect>();
 	}
 }

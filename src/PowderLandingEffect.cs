@@ -10,7 +10,6 @@ public class PowderLandingEffect : BaseDeathEffect
 		GameObject original = Toolbox.FindRequiredComponent<PrefabManager>().LoadPrefab("PowderPlayerLandEffect");
 		// The spawn position is shifted by zAxis (-0.5) on z; x and y are kept.
 		GameObject gameObject = UnityEngine.Object.Instantiate(original, new Vector3(position.x, position.y, position.z + PowderLandingEffect.zAxis), rotation) as GameObject;
-		BubbleLandingEffect component = gameObject.GetComponent<BubbleLandingEffect>();
-		return component;
+		return gameObject.GetComponent<BubbleLandingEffect>();
 	}
 }

@@ -7,8 +7,7 @@ public class SkullBubbleEffect : BaseBubbleEffect
 	{
 		// Instantiated without a position; placement comes from Track and UpdatePosition.
 		GameObject original = Toolbox.FindRequiredComponent<PrefabManager>().LoadPrefab("SkullBubbleEffect");
-		GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(original);
-		SkullBubbleEffect component = gameObject.GetComponent<SkullBubbleEffect>();
-		return component;
+		GameObject gameObject = UnityEngine.Object.Instantiate(original);
+		return gameObject.GetComponent<SkullBubbleEffect>();
 	}
 }
