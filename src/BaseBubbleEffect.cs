@@ -20,7 +20,7 @@ public abstract class BaseBubbleEffect : MonoBehaviour
 	[SerializeField]
 	protected RectTransform imageGroup;
 
-	protected float a;
+	protected float initialAlpha;
 
 	protected float timeLeft;
 
@@ -29,18 +29,18 @@ public abstract class BaseBubbleEffect : MonoBehaviour
 	protected virtual void Awake()
 	{
 		// Stores the starting alpha so the fade removes exactly that much over fadeOutTime.
-		this.a = this.image.color.a;
+		this.initialAlpha = this.image.color.a;
 		this.timeLeft = this.fadeOutTime;
 	}
 
 	protected virtual void Update()
 	{
 		this.UpdatePosition();
-		// The alpha step per frame is a * deltaTime / fadeOutTime; with a = 1, fadeOutTime = 2 and
-		// deltaTime = 0.02 it is 0.01. A fadeOutTime of 0 makes the step infinite.
-		float num = this.fadeOutTime / Time.deltaTime;
-		num = this.a / num;
-		this.image.color = new Color(this.image.color.r, this.image.color.g, this.image.color.b, this.image.color.a - num);
+		// The alpha step per frame is initialAlpha * deltaTime / fadeOutTime; with initialAlpha = 1,
+		// fadeOutTime = 2 and deltaTime = 0.02 it is 0.01. A fadeOutTime of 0 makes the step infinite.
+		float fadeOutValue = this.fadeOutTime / Time.deltaTime;
+		fadeOutValue = this.initialAlpha / fadeOutValue;
+		this.image.color = new Color(this.image.color.r, this.image.color.g, this.image.color.b, this.image.color.a - fadeOutValue);
 		this.timeLeft -= Time.deltaTime;
 		if (this.timeLeft < 0f)
 		{
@@ -63,12 +63,12 @@ public abstract class BaseBubbleEffect : MonoBehaviour
 		// Without a tracked object the bubble stays where it is but still fades and dies.
 		if (this.trackedObject != null)
 		{
-			Vector3 vector = this.trackedObject.transform.position;
-			vector.x += this.offSetX;
-			vector.y += this.offSetY;
+			Vector3 position = this.trackedObject.transform.position;
+			position.x += this.offSetX;
+			position.y += this.offSetY;
 			// Screen-space pixels are written to anchoredPosition, so they line up with the object
 			// only under a screen-space canvas anchored at the bottom left.
-			this.imageGroup.anchoredPosition = Camera.main.WorldToScreenPoint(vector);
+			this.imageGroup.anchoredPosition = Camera.main.WorldToScreenPoint(position);
 		}
 	}
 }

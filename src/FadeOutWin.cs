@@ -32,10 +32,10 @@ public class FadeOutWin : MonoBehaviour
 		// Only solid colliders count; a player entering twice is added twice.
 		if (!other.isTrigger)
 		{
-			Player component = other.gameObject.GetComponent<Player>();
-			if (component)
+			Player player = other.gameObject.GetComponent<Player>();
+			if (player)
 			{
-				this.players.Add(component);
+				this.players.Add(player);
 				this.fadeOut = true;
 			}
 		}
@@ -43,20 +43,20 @@ public class FadeOutWin : MonoBehaviour
 
 	private void fadeOutPlayer(Player player)
 	{
-		float num = player.gameObject.transform.localScale.x;
+		float scaleX = player.gameObject.transform.localScale.x;
 		// Scale shrinks by the fraction speedFadeOut * deltaTime each frame, so it decays toward
 		// zero; with speed 2 at 60 fps about 3.3% per frame.
-		num -= player.gameObject.transform.localScale.x * Time.deltaTime * this.speedFadeOut;
-		float num2 = player.gameObject.transform.localScale.y;
-		num2 -= player.gameObject.transform.localScale.y * Time.deltaTime * this.speedFadeOut;
-		player.gameObject.transform.localScale = new Vector3(num, num2, player.gameObject.transform.localScale.z);
+		scaleX -= player.gameObject.transform.localScale.x * Time.deltaTime * this.speedFadeOut;
+		float scaleY = player.gameObject.transform.localScale.y;
+		scaleY -= player.gameObject.transform.localScale.y * Time.deltaTime * this.speedFadeOut;
+		player.gameObject.transform.localScale = new Vector3(scaleX, scaleY, player.gameObject.transform.localScale.z);
 		// Only x is tested; once below 0.1 the player is dropped, the camera told, the object
 		// hidden and the WinZone two parents up triggered.
-		if ((double)num < 0.1)
+		if (scaleX < 0.1f)
 		{
 			this.players.Remove(player);
 			AdvancedCamera advancedCamera = Toolbox.FindComponent<AdvancedCamera>();
-			if ((bool)advancedCamera)
+			if (advancedCamera)
 			{
 				advancedCamera.OnPlayerDestroyed(player);
 			}

@@ -6,20 +6,20 @@ public class ForceOutPlayer : MonoBehaviour
 	{
 		if (!other.isTrigger)
 		{
-			Player component = other.gameObject.GetComponent<Player>();
-			if (component)
+			Player hitPlayer = other.gameObject.GetComponent<Player>();
+			if (hitPlayer)
 			{
 				// Inside a cluster every member rotates, not only the one that touched.
-				if (component.cluster)
+				if (hitPlayer.cluster)
 				{
-					foreach (Player player in component.cluster.children)
+					foreach (Player player in hitPlayer.cluster.children)
 					{
 						player.StartWinRotation();
 					}
 				}
 				else
 				{
-					component.StartWinRotation();
+					hitPlayer.StartWinRotation();
 				}
 			}
 		}

@@ -16,11 +16,11 @@ public class HideableForeground : MonoBehaviour
 
 	private void Start()
 	{
-		SkinnedMeshRenderer[] componentsInChildren = base.GetComponentsInChildren<SkinnedMeshRenderer>();
-		this.materials = new Material[componentsInChildren.Length];
-		for (int i = 0; i < componentsInChildren.Length; i++)
+		SkinnedMeshRenderer[] renderers = base.GetComponentsInChildren<SkinnedMeshRenderer>();
+		this.materials = new Material[renderers.Length];
+		for (int i = 0; i < renderers.Length; i++)
 		{
-			this.materials[i] = componentsInChildren[i].material;
+			this.materials[i] = renderers[i].material;
 		}
 	}
 

@@ -24,7 +24,7 @@ public class SideToSide : MonoBehaviour
 
 	private void Update()
 	{
-		base.transform.position += base.transform.right * this.speed * Time.deltaTime * (float)((!this.isGoingRight) ? -1 : 1);
+		base.transform.position += base.transform.right * this.speed * Time.deltaTime * (this.isGoingRight ? 1f : -1f);
 		// The direction flips once the object is farther than maxDistance from its origin.
 		if (Vector3.Distance(base.transform.position, this.originPosition) > this.maxDistance)
 		{

@@ -89,7 +89,7 @@ public class Sight : MonoBehaviour
 			return;
 
 		// remove any players from 'playersInRange'
-		var player = other.gameObject.GetComponent<Player>() as Player;
+		var player = other.gameObject.GetComponent<Player>();
 		if (player)
 		{
 			// RemoveAll drops the player even if one of its other colliders is still inside the
