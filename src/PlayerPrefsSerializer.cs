@@ -26,11 +26,7 @@ public class PlayerPrefsSerializer
 	{
 		if (PlayerPrefsSerializer.DEBUG_ENABLED)
 		{
-			Debug.LogFormat("[PlayerPrefsSerializer] Save({0}, {1})", new object[]
-			{
-				prefKey,
-				serializableObject.GetType()
-			});
+			Debug.LogFormat("[PlayerPrefsSerializer] Save({0}, {1})", prefKey, serializableObject.GetType());
 		}
 		string value = PlayerPrefsSerializer.Encode(serializableObject);
 		try
@@ -41,10 +37,7 @@ public class PlayerPrefsSerializer
 		{
 			// The size shown is string length times 0.001, so a 1,500-character string reports
 			// 1.5KB.
-			Debug.LogErrorFormat("[PlayerPrefsSerializer] Unable to save serialized object to PlayerPrefs, most likely reached the 1MB storage limit in PlayerPrefs! (approx size: {0}KB)", new object[]
-			{
-				(float)value.Length * 0.001f
-			});
+			Debug.LogErrorFormat("[PlayerPrefsSerializer] Unable to save serialized object to PlayerPrefs, most likely reached the 1MB storage limit in PlayerPrefs! (approx size: {0}KB)", value.Length * 0.001f);
 			Debug.LogException(ex);
 			return false;
 		}
@@ -55,10 +48,7 @@ public class PlayerPrefsSerializer
 	{
 		if (PlayerPrefsSerializer.DEBUG_ENABLED)
 		{
-			Debug.LogFormat("[PlayerPrefsSerializer] Load({0})", new object[]
-			{
-				prefKey
-			});
+			Debug.LogFormat("[PlayerPrefsSerializer] Load({0})", prefKey);
 		}
 		// A missing key yields default(T): null for reference types, zero for value types.
 		if (!PlayerPrefs.HasKey(prefKey))
@@ -66,35 +56,27 @@ public class PlayerPrefsSerializer
 			return default(T);
 		}
 		string serializedObject = PlayerPrefs.GetString(prefKey);
-		T result = PlayerPrefsSerializer.Decode<T>(serializedObject);
-		return result;
+		return PlayerPrefsSerializer.Decode<T>(serializedObject);
 	}
 
 	private static string Encode(object serializableObject)
 	{
 		if (PlayerPrefsSerializer.DEBUG_ENABLED)
 		{
-			Debug.LogFormat("[PlayerPrefsSerializer] Encode({0})", new object[]
-			{
-				serializableObject.GetType()
-			});
+			Debug.LogFormat("[PlayerPrefsSerializer] Encode({0})", serializableObject.GetType());
 		}
 		MemoryStream memoryStream = new MemoryStream();
 		PlayerPrefsSerializer.bf.Serialize(memoryStream, serializableObject);
 		// Base64 lets the binary output be stored as a preference string; every 3 bytes become 4
 		// characters.
-		string result = Convert.ToBase64String(memoryStream.ToArray());
-		return result;
+		return Convert.ToBase64String(memoryStream.ToArray());
 	}
 
 	private static T Decode<T>(string serializedObject)
 	{
 		if (PlayerPrefsSerializer.DEBUG_ENABLED)
 		{
-			Debug.LogFormat("[PlayerPrefsSerializer] Decode({0})", new object[]
-			{
-				serializedObject.GetType()
-			});
+			Debug.LogFormat("[PlayerPrefsSerializer] Decode({0})", serializedObject.GetType());
 		}
 		// A string that is not Base64 throws FormatException here, outside the catch below.
 		MemoryStream serializationStream = new MemoryStream(Convert.FromBase64String(serializedObject));
@@ -103,14 +85,11 @@ public class PlayerPrefsSerializer
 		{
 			// A stored object of another type than T throws InvalidCastException, which is not
 			// caught.
-			result = (T)((object)PlayerPrefsSerializer.bf.Deserialize(serializationStream));
+			result = (T)PlayerPrefsSerializer.bf.Deserialize(serializationStream);
 		}
 		catch (SerializationException ex)
 		{
-			Debug.LogErrorFormat("[PlayerPrefsSerializer] Unable to decode serializedObject, most likely due to corruption or changes in progress classes, returning default value. (ERROR: {0}", new object[]
-			{
-				ex
-			});
+			Debug.LogErrorFormat("[PlayerPrefsSerializer] Unable to decode serializedObject, most likely due to corruption or changes in progress classes, returning default value. (ERROR: {0}", ex);
 			result = default(T);
 		}
 		return result;
