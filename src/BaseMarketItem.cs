@@ -34,12 +34,12 @@ public abstract class BaseMarketItem {
 
     public override string ToString() {
         LanguageManager languageManager = Toolbox.FindComponent<LanguageManager>();
-        string loaclizedName = nameStringID;
+        string localizedName = nameStringID;
         // Without a LanguageManager the raw string ID is shown.
         if (languageManager) {
-            loaclizedName = languageManager.GetString(nameStringID);
+            localizedName = languageManager.GetString(nameStringID);
         }
         return string.Format("[{0}: {1}, Cost: {2}, Type: {3}, AllowMultiple: {4}]", 
-            GetType(), loaclizedName, cost, type, allowMultiple);
+            GetType(), localizedName, cost, type, allowMultiple);
     }
 }

@@ -8,7 +8,7 @@ public class CameraWayPoints : MonoBehaviour
     public GameObject objectToMove;
 
     protected int index;
-    protected float remaingTime;
+    protected float remainingTime;
     protected Vector3 initialPosition;
 
     /// <summary>
@@ -26,7 +26,7 @@ public class CameraWayPoints : MonoBehaviour
         awake();
         index = 0;
         // Throws on an empty waypoints array, since entry 0 is read unconditionally.
-        remaingTime = waypoints[index].time;
+        remainingTime = waypoints[index].time;
         initialPosition = objectToMove.transform.position;
     }
 
@@ -39,17 +39,17 @@ public class CameraWayPoints : MonoBehaviour
     {
         if(index < waypoints.Length)
         {
-            remaingTime -= Time.deltaTime;
+            remainingTime -= Time.deltaTime;
             // The step grows as the time left shrinks, so arrival lands near the deadline.
-            objectToMove.transform.position = Vector3.Lerp(objectToMove.transform.position, waypoints[index].position, Time.deltaTime / remaingTime);
+            objectToMove.transform.position = Vector3.Lerp(objectToMove.transform.position, waypoints[index].position, Time.deltaTime / remainingTime);
 
-            if (remaingTime < 0)
+            if (remainingTime < 0)
             {
                 OnMovedToCameraWaypoint(waypoints[index]);
                 index++;
                 if (index < waypoints.Length)
                 {
-                    remaingTime = waypoints[index].time;
+                    remainingTime = waypoints[index].time;
                 }
                 else
                 {

@@ -26,13 +26,13 @@ public class Checkpoint : MonoBehaviour
 
         // Takes the last Animator on the children that is not this object's own as the collect
         // effect.
-        var temps = GetComponentsInChildren<Animator>();
+        var animators = GetComponentsInChildren<Animator>();
 
-        foreach (var temp in temps)
+        foreach (var animator in animators)
         {
-            if (temp != anim)
+            if (animator != anim)
             {
-                childAnim = temp;
+                childAnim = animator;
             }
         }
     }

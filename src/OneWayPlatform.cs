@@ -55,7 +55,7 @@ public class OneWayPlatform : MonoBehaviour {
 
                     // Assumes each player has at least two CircleCollider2D components; only the
                     // first two are changed.
-                    var temp = players[i].GetComponents<CircleCollider2D>();
+                    var colliders = players[i].GetComponents<CircleCollider2D>();
 
 
                     // A player whose centre is below the target height passes through, and one
@@ -64,7 +64,7 @@ public class OneWayPlatform : MonoBehaviour {
                     {
                         for (int j = 0; j < 2; j++)
                         {
-                            Physics2D.IgnoreCollision(collider2D, temp[j], true);
+                            Physics2D.IgnoreCollision(collider2D, colliders[j], true);
 
                         }
                     }
@@ -72,7 +72,7 @@ public class OneWayPlatform : MonoBehaviour {
                     {
                         for (int j = 0; j < 2; j++)
                         {
-                            Physics2D.IgnoreCollision(collider2D, temp[j], false);
+                            Physics2D.IgnoreCollision(collider2D, colliders[j], false);
                         }
                     }
                 }

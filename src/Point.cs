@@ -26,9 +26,9 @@ public class Point : MonoBehaviour
 
     void OnTriggerEnter2D (Collider2D col)
     {
-        var pc = col.GetComponent<Player>();
+        var player = col.GetComponent<Player>();
 
-        if (pc != null && !col.isTrigger && !collected)
+        if (player != null && !col.isTrigger && !collected)
         {
             collected = true;
             pointsManager.AddPoints(amount);
