@@ -10,14 +10,14 @@ public class FadeIn : MonoBehaviour
     public GameObject arrow;
 
     private bool isFadeIn;
-    private SpriteRenderer spriterRenderer;
+    private SpriteRenderer spriteRenderer;
     private float initialTime;
 
     void Start()
     {
-        spriterRenderer = arrow.GetComponent<SpriteRenderer>();
+        spriteRenderer = arrow.GetComponent<SpriteRenderer>();
         // The arrow starts fully transparent.
-        spriterRenderer.color = new Color(spriterRenderer.color.r, spriterRenderer.color.g, spriterRenderer.color.b, 0);
+        spriteRenderer.color = new Color(spriteRenderer.color.r, spriteRenderer.color.g, spriteRenderer.color.b, 0);
         // initialTime keeps the full duration; TimeFadeIn counts down and is used up, so the fade
         // runs only once. A duration of 0 divides by zero.
         initialTime = TimeFadeIn;
@@ -47,7 +47,7 @@ public class FadeIn : MonoBehaviour
         var alpha = (initialTime - TimeFadeIn) / initialTime;
         print(alpha);
 
-        spriterRenderer.color = new Color(spriterRenderer.color.r, spriterRenderer.color.g, spriterRenderer.color.b, alpha);
+        spriteRenderer.color = new Color(spriteRenderer.color.r, spriteRenderer.color.g, spriteRenderer.color.b, alpha);
         TimeFadeIn -= Time.deltaTime;
 
         if (TimeFadeIn < 0)

@@ -13,14 +13,14 @@ public class SplitHandler : MonoBehaviour
     private Player player;
 
     private bool isFadeOut;
-    private SpriteRenderer spriterRenderer;
+    private SpriteRenderer spriteRenderer;
     private float initialColorA;
     private float initialTime;
 
     void Start()
     {
-        spriterRenderer = arrow.GetComponent<SpriteRenderer>();
-        initialColorA = spriterRenderer.color.a;
+        spriteRenderer = arrow.GetComponent<SpriteRenderer>();
+        initialColorA = spriteRenderer.color.a;
         initialTime = TimeFadeOut;
     }
 
@@ -61,7 +61,7 @@ public class SplitHandler : MonoBehaviour
         var fadeOutValue = initialTime / Time.deltaTime;
         fadeOutValue = initialColorA / fadeOutValue;
 
-        spriterRenderer.color = new Color(spriterRenderer.color.r, spriterRenderer.color.g, spriterRenderer.color.b, spriterRenderer.color.a - fadeOutValue);
+        spriteRenderer.color = new Color(spriteRenderer.color.r, spriteRenderer.color.g, spriteRenderer.color.b, spriteRenderer.color.a - fadeOutValue);
         TimeFadeOut -= Time.deltaTime;
 
         if (TimeFadeOut < 0)
