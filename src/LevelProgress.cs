@@ -41,14 +41,11 @@ public class LevelProgress {
             return;
         }
 
-        // CompletionTime: Set to lowest from this/other when other is completed; a level never
-        // completed holds 0, so it takes the other's time
+        // Completed: Only if other is completed
+        // CompletionTime: Set to lowest from this/other; a level never completed holds 0, so it
+        // takes the other's time
         if (other.completed) {
             completionTime = completed ? Mathf.Min(completionTime, other.completionTime) : other.completionTime;
-        }
-
-        // Completed: Only if other is completed
-        if (other.completed) {
             completed = true;
         }
 
